@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -105,7 +106,7 @@ public class DialogDesigner : BaseDialog
         }
         catch (Exception ex)
         {
-            if (ex.InnerException.GetType() == typeof(IndexOutOfRangeException))
+            if (ex is ArgumentOutOfRangeException)
             {
                 MonoSingleton<GUIManager>.Instance.ShowMessageBox("Level out of range");
                 matrix.Clear();
@@ -228,9 +229,11 @@ public class DialogDesigner : BaseDialog
 
     private void LoadData()
     {
+        datas = JsonUtility.FromJson<LevelsData>(File.ReadAllText(Application.dataPath + pathData));
     }
     public void SaveData()
     {
+        File.WriteAllText(Application.dataPath + pathData, JsonUtility.ToJson(datas, true));
     }
 
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
-using My_Function;
 
 /// <summary>
 /// Owns level definitions loaded from Resources and the player's saved progress; both are filled in

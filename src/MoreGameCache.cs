@@ -95,7 +95,7 @@ public class MoreGameCache : MonoSingleton<MoreGameCache>
                 description = "The link provided by the publisher was expired",
                 link = string.Empty
             };
-            
+            isDone = true;
             yield break;
         }
         string dataString = www.text;
@@ -131,8 +131,8 @@ public class MoreGameCache : MonoSingleton<MoreGameCache>
                     new Vector2(0f, 0f)
                 );
         }
-        // Set only after every icon is loaded. On a request error in GetData it stays false, while
-        // items holds the single placeholder entry.
+        // Set only after every icon is loaded; on a request error GetData sets it with the single
+        // placeholder entry.
         isDone = true;
     }
 

@@ -1,0 +1,4 @@
+/// <summary>
+/// OK shows one button; YES_NO shows a left and a right button.
+/// </summary>
+public enum MESSAGETYPE { OK, YES_NO }
