@@ -11,6 +11,8 @@ namespace UnityEngine
     public static class Engine
     {
         internal static List<GameObject> roots = new List<GameObject>();
+        /// <summary>The root objects of the scene, in order.</summary>
+        public static IEnumerable<GameObject> Roots => roots.Where(g => !g.isAsset && !g.destroyed).ToList();
         internal static List<Object> destroyQueue = new List<Object>();
         internal static bool cloning;
         internal static int frame;
