@@ -108,8 +108,11 @@ public static class Program
         return found[0].g;
     }
 
+    /// <summary>What the object shows, or null for nothing or an object placed off the screen.</summary>
     static string Describe(GameObject g)
     {
+        Vector3 at = g.transform is RectTransform ? g.transform.position + new Vector3(Screen.width / 2f, Screen.height / 2f) : Camera.main.WorldToScreenPoint(g.transform.position);
+        if (at.x < 0 || at.x > Screen.width || at.y < 0 || at.y > Screen.height) return null;
         List<string> parts = new List<string>();
         foreach (Component c in g.GetComponents<Component>())
             switch (c)
@@ -120,7 +123,6 @@ public static class Program
                 case Button button: parts.Add(button.interactable ? "button" : "button (not interactable)"); break;
                 case Image image: parts.Add("image " + Name(image.sprite) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : "")); break;
                 case SpriteRenderer renderer:
-                    Vector3 at = Camera.main.WorldToScreenPoint(g.transform.position);
                     parts.Add($"sprite {Name(renderer.sprite)} at ({at.x:0}, {at.y:0}) rot {g.transform.eulerAngles.z:0}");
                     break;
             }

@@ -55,8 +55,8 @@ public static class Scene
         game.flashScreen = flash;
         game.imgFillPool = pool;
         game.txtFillPool = poolText;
-        game.transDropper = At("Dropper", gameObject.transform, -2.5f, 5.5f);
-        game.transDropperEnd = At("DropperEnd", gameObject.transform, -2.5f, 4.6f);
+        game.transDropper = At("Dropper", gameObject.transform, -0.5f, 5.5f);
+        game.transDropperEnd = At("DropperEnd", gameObject.transform, -0.5f, 4.6f);
         game.drip = Prop("Drip", gameObject.transform, "drip", 0, 0);
         game.drip.SetActive(false);
         game.rateDrip = 1;

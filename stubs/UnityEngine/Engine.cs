@@ -33,15 +33,18 @@ namespace UnityEngine
         /// <summary>Prints a message, as Unity's console shows it.</summary>
         public static void Log(string text) => Console.WriteLine(text);
 
-        internal static object Send(Object target, string message, params object[] args)
+        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>Calls the most derived method of that name with no parameters, private ones too.</summary>
+        internal static object Send(Object target, string message)
         {
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            if (!messages.TryGetValue((target.GetType(), message), out MethodInfo m))
             {
-                MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, args.Select(a => a.GetType()).ToArray(), null);
-                if (m != null) return Guard(() => m.Invoke(target, args));
+                for (Type t = target.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                messages[(target.GetType(), message)] = m;
             }
-            return null;
+            return m == null ? null : Guard(() => m.Invoke(target, null));
         }
 
         /// <summary>Runs game code as Unity does: an exception is logged and the loop goes on.</summary>
