@@ -121,7 +121,7 @@ public static class Program
                 case InputField field: parts.Add("input \"" + field.text + "\""); break;
                 case Toggle toggle: parts.Add("toggle " + (toggle.isOn ? "on" : "off")); break;
                 case Button button: parts.Add(button.interactable ? "button" : "button (not interactable)"); break;
-                case Image image: parts.Add("image " + Name(image.sprite) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : "")); break;
+                case Image image: parts.Add("image " + Name(image.sprite) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : "") + (image.color.a == 0 ? " clear" : "")); break;
                 case SpriteRenderer renderer:
                     parts.Add($"sprite {Name(renderer.sprite)} at ({at.x:0}, {at.y:0}) rot {g.transform.eulerAngles.z:0}");
                     break;
