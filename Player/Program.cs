@@ -63,7 +63,7 @@ public static class Program
                     throw new ArgumentException("unknown command: " + words[0]);
             }
         }
-        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is NullReferenceException)
+        catch (Exception e)
         {
             Console.WriteLine("error: " + e.Message);
         }
