@@ -15,6 +15,7 @@ public class PlayerTests
         JsonSerializer.Serialize(new { totalStars = stars.Sum(), stars, setsBackground = new[] { true, false, true, false, false, false }, setsPipe = new[] { true, false, true, false } });
 
     static JsonElement PlayData(string saves) => JsonDocument.Parse(File.ReadAllText(Path.Combine(saves, "PlayData.json"))).RootElement;
+    static string Saved(string saves, string list) => PlayData(saves).GetProperty(list).GetRawText().Replace(" ", "").Replace("\n", "");
 
     static string Line(string screen, string part) => screen.Split('\n').FirstOrDefault(l => l.Contains(part)) ?? "";
 
@@ -92,7 +93,7 @@ public class PlayerTests
             + Run.Solve1 + "click Win(Clone)/Panel/Home\nwait 0.5\nscreen\n", saves);
         string win = Run.Screen(output, 0);
         Assert.Contains("Win(Clone)/Panel/Stars/Stars3(Clone)", win);
-        Assert.Equal("[3,0,0,0,0,0]", PlayData(saves).GetProperty("stars").GetRawText().Replace(" ", "").Replace("\n", ""));
+        Assert.Equal("[3,0,0,0,0,0]", Saved(saves, "stars"));
         Assert.Equal(3, PlayData(saves).GetProperty("totalStars").GetInt32());
         Assert.Contains("Play(Clone)/Panel/Help", Run.Screen(output, 1));
         Assert.DoesNotContain("Win(Clone)", Run.Screen(output, 1));
@@ -263,16 +264,16 @@ public class PlayerTests
     {
         string first = Run.NewFolder();
         Run.Player(Run.Start, first);
-        Assert.Equal("[0,0,0,0,0,0]", PlayData(first).GetProperty("stars").GetRawText().Replace(" ", "").Replace("\n", ""));
-        Assert.Equal("[true,false,false,false,false,false]", PlayData(first).GetProperty("setsBackground").GetRawText().Replace(" ", "").Replace("\n", ""));
-        Assert.Equal("[true,false,false,false]", PlayData(first).GetProperty("setsPipe").GetRawText().Replace(" ", "").Replace("\n", ""));
+        Assert.Equal("[0,0,0,0,0,0]", Saved(first, "stars"));
+        Assert.Equal("[true,false,false,false,false,false]", Saved(first, "setsBackground"));
+        Assert.Equal("[true,false,false,false]", Saved(first, "setsPipe"));
 
         string more = Saves(Stars(3, 3, 3, 3, 3, 3, 2, 2)), fewer = Saves(Stars(2));
         Run.Player(Run.Start, more);
         Run.Player(Run.Start, fewer);
         Assert.Equal(6, PlayData(more).GetProperty("stars").GetArrayLength());
         Assert.Equal(18, PlayData(more).GetProperty("totalStars").GetInt32());
-        Assert.Equal("[2,0,0,0,0,0]", PlayData(fewer).GetProperty("stars").GetRawText().Replace(" ", "").Replace("\n", ""));
+        Assert.Equal("[2,0,0,0,0,0]", Saved(fewer, "stars"));
         Assert.Equal(2, PlayData(fewer).GetProperty("totalStars").GetInt32());
     }
 }
