@@ -20,12 +20,11 @@ namespace UnityEngine
         internal static Action afterFrame;
 
         /// <summary>Every game object of the scene, parents before children.</summary>
-        internal static IEnumerable<GameObject> SceneObjects()
-        {
-            IEnumerable<GameObject> Walk(GameObject g) =>
-                new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Walk(c.gameObject)));
-            return roots.ToList().Where(g => !g.isAsset && !g.destroyed).SelectMany(Walk);
-        }
+        internal static IEnumerable<GameObject> SceneObjects() => Roots.SelectMany(Tree);
+
+        /// <summary>The object and all below it, parents before children.</summary>
+        static IEnumerable<GameObject> Tree(GameObject g) =>
+            new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Tree(c.gameObject)));
 
         static List<MonoBehaviour> Behaviours() =>
             SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
@@ -62,7 +61,7 @@ namespace UnityEngine
         internal static void AwakeTree(GameObject root)
         {
             if (!root.inScene || !root.activeInHierarchy) return;
-            foreach (GameObject g in new[] { root }.Concat(Descendants(root)).Where(g => g.activeInHierarchy).ToList())
+            foreach (GameObject g in Tree(root).Where(g => g.activeInHierarchy).ToList())
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
                     if (!b.awoken && !b.destroyed)
                     {
@@ -71,12 +70,9 @@ namespace UnityEngine
                     }
         }
 
-        static IEnumerable<GameObject> Descendants(GameObject g) =>
-            g.transform.children.ToList().SelectMany(c => new[] { c.gameObject }.Concat(Descendants(c.gameObject)));
-
         internal static void StopCoroutinesIn(GameObject root)
         {
-            foreach (GameObject g in new[] { root }.Concat(Descendants(root)))
+            foreach (GameObject g in Tree(root))
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>())
                     b.StopAllCoroutines();
         }
@@ -108,9 +104,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Whether a coroutine's wait is over; null and anything else wait for the next frame.</summary>
         static bool Ready(Coroutine c) => c.waitFor switch
         {
-            null => c.frame < frame,
             WaitForSeconds _ => Time.time >= c.until,
             WWW www => www.isDone,
             Coroutine other => other.done,
@@ -167,7 +163,7 @@ namespace UnityEngine
             StopCoroutinesIn(g);
             if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
             roots.Remove(g);
-            foreach (GameObject d in new[] { g }.Concat(Descendants(g)))
+            foreach (GameObject d in Tree(g))
             {
                 d.destroyed = true;
                 d.components.ForEach(x => x.destroyed = true);
