@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -125,6 +126,7 @@ namespace UnityEngine
         public static void Frame(float step)
         {
             frame++;
+            if (WWW.pending > 0) Thread.Sleep(TimeSpan.FromSeconds(step));
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Behaviours())

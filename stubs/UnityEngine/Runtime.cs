@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -236,19 +237,22 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<byte[]> task;
+        /// <summary>Requests in flight; while there are any, each frame lasts its real time.</summary>
+        internal static int pending;
 
         public WWW(string url)
         {
+            Interlocked.Increment(ref pending);
             task = Task.Run(async () =>
             {
                 Uri uri = new Uri(url);
                 if (uri.IsFile) return await File.ReadAllBytesAsync(uri.LocalPath);
                 return await http.GetByteArrayAsync(uri);
             });
+            task.ContinueWith(_ => Interlocked.Decrement(ref pending));
         }
 
-        /// <summary>Asked by a waiting coroutine: the frame waits for the request to end.</summary>
-        public bool isDone => Task.WhenAny(task).Wait(TimeSpan.FromSeconds(15)) || task.IsCompleted;
+        public bool isDone => task.IsCompleted;
         public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : null;
         public string text => bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes);
         public string error => !task.IsCompleted || task.IsCompletedSuccessfully ? null : task.Exception.InnerException.Message;
