@@ -46,11 +46,11 @@ public static class Program
                     field.onEndEdit.Invoke(field.text);
                     break;
                 case "tap":
-                    Input.touches.Add(new Touch { position = new Vector2(float.Parse(words[1]), float.Parse(words[2])) });
+                    Input.touches.Add(new Touch { position = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)) });
                     Engine.Frame(Step);
                     break;
                 case "wait":
-                    for (int i = (int)Math.Round(float.Parse(words[1]) * 60); i > 0; i--) Engine.Frame(Step);
+                    for (int i = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) * 60); i > 0; i--) Engine.Frame(Step);
                     break;
                 case "screen":
                     foreach (var (g, path) in Active())
