@@ -59,16 +59,18 @@ namespace UnityEngine
     {
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        static Dictionary<string, int> Read() => System.IO.File.Exists(File)
+        static Dictionary<string, int> prefs;
+
+        /// <summary>Read from the file once; every SetInt writes it back.</summary>
+        static Dictionary<string, int> Prefs => prefs ??= System.IO.File.Exists(File)
             ? JsonSerializer.Deserialize<Dictionary<string, int>>(System.IO.File.ReadAllText(File))
             : new Dictionary<string, int>();
 
-        public static int GetInt(string key, int defaultValue = 0) => Read().TryGetValue(key, out int v) ? v : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out int v) ? v : defaultValue;
 
         public static void SetInt(string key, int value)
         {
-            Dictionary<string, int> prefs = Read();
-            prefs[key] = value;
+            Prefs[key] = value;
             System.IO.File.WriteAllText(File, JsonSerializer.Serialize(prefs));
         }
     }
