@@ -91,10 +91,10 @@ public class AdManager : MonoSingleton<AdManager>
     {
         adSuccessCallbacks = (adSuccessCallbacks == null) ? new Dictionary<AdCallback, bool>() : adSuccessCallbacks;
 
-        // A callback that runs synchronously must not add or remove entries here, because changing
-        // the dictionary during the foreach throws. Callbacks stay registered after they run, so
-        // every later reward invokes them again until they are removed.
-        foreach (var keyPair in adSuccessCallbacks)
+        // The loop runs over a copy, so a callback that runs synchronously may add or remove entries.
+        // Callbacks stay registered after they run, so every later reward invokes them again until
+        // they are removed.
+        foreach (var keyPair in new Dictionary<AdCallback, bool>(adSuccessCallbacks))
         {
             if (keyPair.Key != null)
             {
@@ -146,7 +146,7 @@ public class AdManager : MonoSingleton<AdManager>
     {
         adFailCallbacks = (adFailCallbacks == null) ? new Dictionary<AdCallback, bool>() : adFailCallbacks;
 
-        foreach (var keyPair in adFailCallbacks)
+        foreach (var keyPair in new Dictionary<AdCallback, bool>(adFailCallbacks))
         {
             if (keyPair.Key != null)
             {
@@ -445,7 +445,7 @@ public class AdManager : MonoSingleton<AdManager>
 
     public void HideBanner()
     {
-        bannerView.Hide();
+        bannerView?.Hide();
     }
 
     public void RemoveBanner()
@@ -467,7 +467,11 @@ public class AdManager : MonoSingleton<AdManager>
     {
         #region banner set up
 
+#if UNITY_IOS
+        admob = admobIOS;
+#else
         admob = admobAndroid;
+#endif
 
         #endregion
 
@@ -497,14 +501,14 @@ public class AdManager : MonoSingleton<AdManager>
     }
 
     /// <summary>
-    /// bannerView, interstitial and rewardVideo must already exist. Unlike the Load methods, this
-    /// ignores the show flags and doesn't reset the retry counters.
+    /// Loads each of bannerView, interstitial and rewardVideo that init created. Unlike the Load
+    /// methods, this ignores the show flags and doesn't reset the retry counters.
     /// </summary>
     void RenewAdmob()
     {
-        bannerView.LoadAd(new AdRequest.Builder().Build());
-        interstitial.LoadAd(new AdRequest.Builder().Build());
-        rewardVideo.LoadAd(new AdRequest.Builder().Build(), admob.rewardVideo);
+        bannerView?.LoadAd(new AdRequest.Builder().Build());
+        interstitial?.LoadAd(new AdRequest.Builder().Build());
+        rewardVideo?.LoadAd(new AdRequest.Builder().Build(), admob.rewardVideo);
     }
 
 
@@ -537,8 +541,8 @@ public class AdManager : MonoSingleton<AdManager>
 
 
     /// <summary>
-    /// network changes only while it is NotReachable. RenewAdmob runs on the step from NotReachable
-    /// to any connection.
+    /// network follows the connection. RenewAdmob runs on each step from NotReachable to any
+    /// connection.
     /// </summary>
     void FixedUpdate()
     {
@@ -549,6 +553,10 @@ public class AdManager : MonoSingleton<AdManager>
             {
                 RenewAdmob();
             }
+        }
+        else
+        {
+            network = Application.internetReachability;
         }
     }
 
