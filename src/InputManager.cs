@@ -25,11 +25,15 @@ public class InputManager : MonoSingleton<InputManager>
     {
         if (Input.touchCount > 0)
         {
-            // Each active touch is handled, so two fingers on one pipe in the same frame still
-            // start a single rotation because OnTouched ignores a pipe already turning.
+            // Each touch is handled in the frame it begins, so a resting finger turns its pipe once,
+            // and two fingers on one pipe in the same frame still start a single rotation because
+            // OnTouched ignores a pipe already turning.
             for (int i = 0; i < Input.touchCount; i++)
             {
-                HandleTouch(Input.GetTouch(i).position);
+                if (Input.GetTouch(i).phase == TouchPhase.Began)
+                {
+                    HandleTouch(Input.GetTouch(i).position);
+                }
             }
         }
     }
