@@ -80,7 +80,11 @@ public class MoreGameCache : MonoSingleton<MoreGameCache>
 
     public IEnumerator GetData()
     {
+#if UNITY_IOS
+        WWW www = new WWW(urlAPIiOS);
+#else
         WWW www = new WWW(urlAPIAndroid);
+#endif
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -124,10 +128,11 @@ public class MoreGameCache : MonoSingleton<MoreGameCache>
             yield return www;
 
             // The rect covers the whole downloaded texture. Pivot (0,0) is the sprite's
-            // bottom-left corner.
+            // bottom-left corner. Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
             items[i].icon = Sprite.Create(
-                    www.texture,
-                    new Rect(0, 0, www.texture.width, www.texture.height),
+                    texture,
+                    new Rect(0, 0, texture.width, texture.height),
                     new Vector2(0f, 0f)
                 );
         }
