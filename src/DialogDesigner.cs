@@ -167,8 +167,8 @@ public class DialogDesigner : BaseDialog
 
     public void OnClickRandomRotation()
     {
-        // Row width is fixed at 6 digits here regardless of _columns.
-        int length = 6;
+        // Each row holds one digit per column.
+        int length = _columns;
         List<string> rows = datas.levels[currentLevel - 1].rows;
         // The second half of the rows holds rotations, so only those are randomised, each digit 0
         // to 3.
@@ -208,7 +208,14 @@ public class DialogDesigner : BaseDialog
             MonoSingleton<GUIManager>.Instance.ShowMessageBox("You must enter a number in time of level");
             return;
         }
-        datas.levels[currentLevel - 1].time = time;
+        try
+        {
+            datas.levels[currentLevel - 1].time = time;
+        }
+        catch (ArgumentOutOfRangeException)
+        {
+            MonoSingleton<GUIManager>.Instance.ShowMessageBox("Level out of range");
+        }
     }
 
     public void EndInputLevel()
