@@ -197,9 +197,8 @@ public class PipeMatrix : MonoSingleton<PipeMatrix>
         if (!PipeAt(_end).ConnectsDown())
             return false;
 
-        // (0,0) as the previous cell makes the first step from start look as if entered from above
-        // or from the left, depending on start's position.
-        Pair<int, int> lastPosition = new Pair<int, int>(0, 0);
+        // The cell above start as the previous cell makes the first step enter start from above.
+        Pair<int, int> lastPosition = new Pair<int, int>(_start.first - 1, _start.second);
         Pair<int, int> position = _start;
         // Compares pipe references, so the loop ends on reaching the end cell's pipe; an empty
         // start cell makes PipeAt return null and the ConnectsUp call above fails first.
@@ -210,6 +209,8 @@ public class PipeMatrix : MonoSingleton<PipeMatrix>
             if (!IsInMatrix(nextPosition))
                 return false;
             if (!PipesAreConnected(position, nextPosition))
+                return false;
+            if (PipeAt(nextPosition) == PipeAt(_start)) //a ring back into start never reaches the end
                 return false;
 
 

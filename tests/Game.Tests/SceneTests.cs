@@ -222,7 +222,49 @@ public class SceneTests
         Assert.False(Joined(Set(solved, 15, 3, '1')));
         Assert.False(Joined(Set(solved, 14, 3, '3')));
         Assert.False(Joined(Set(solved, 4, 2, '0')));
+
+        string[] ring = { "112112", "122122", "111211", "222122", "211121", "212112", "221111", "222212", "021112", "313213", "300000", "002102", "110100", "220113", "122010", "103132" };
+        PipeMatrix.Instance.LoadMatrix(ring);
+        scene.Do("wait 0.05");
+        bool ringJoined = true;
+        Thread walk = new Thread(() => ringJoined = PipeMatrix.Instance.HasGoodPath()) { IsBackground = true };
+        walk.Start();
+        Assert.True(walk.Join(5000));
+        Assert.False(ringJoined);
+
         PipeMatrix.Instance.Clear();
+        PipeMatrix.Instance.m_Start_Y = 2;
+        PipeMatrix.Instance.Init();
+        try
+        {
+            Assert.True(Joined(solved));
+        }
+        finally
+        {
+            PipeMatrix.Instance.Clear();
+            PipeMatrix.Instance.m_Start_Y = 1;
+            PipeMatrix.Instance.Init();
+        }
+    }
+
+    [Fact]
+    public void AFingerRestingOnAPipeTurnsItOnce()
+    {
+        scene.PlayLevel1();
+        try
+        {
+            for (int frame = 0; frame < 40; frame++)
+            {
+                Input.touches.Add(new Touch { position = new Vector2(310, 840), phase = frame == 0 ? TouchPhase.Began : TouchPhase.Stationary });
+                Engine.Frame(1 / 60f);
+            }
+            scene.Do("wait 0.5");
+            Assert.Equal(2, PipeMatrix.Instance.PipeAt(new Pair<int, int>(2, 2)).Rotations);
+        }
+        finally
+        {
+            GameController.Instance.Stop();
+        }
     }
 
     [Fact]
