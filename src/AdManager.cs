@@ -205,24 +205,24 @@ public class AdManager : MonoSingleton<AdManager>
         // twice would run each handler twice.
         bannerView = bannerView ?? new BannerView(admob.AndroidBannerID, AdSize.SmartBanner, AdPosition.Bottom);
 
-        bn = bannerView != null ? "Banner inited" : "Banner not inited";
+        bannerStatus = bannerView != null ? "Banner inited" : "Banner not inited";
 
         bannerView.OnAdLoaded += (sender, args) =>
         {
             isBannerAdmobLoaded = true;
-            bn = "Banner Loaded";
+            bannerStatus = "Banner Loaded";
         };
 
         bannerView.OnAdFailedToLoad += (sender, args) =>
         {
-            bn = "Banner fail to load";
+            bannerStatus = "Banner fail to load";
             isBannerAdmobLoaded = false;
             // Retries stop once bannerCount reaches maxRequest. With 5, that is at most 5 extra
             // requests after the first failure, until LoadBanner resets the count.
             if (Application.internetReachability != NetworkReachability.NotReachable && bannerCount < maxRequest)
             {
                 bannerCount++;
-                bn = "Banner getting new load";
+                bannerStatus = "Banner getting new load";
                 bannerView.LoadAd(new AdRequest.Builder().Build());
             }
         };
@@ -251,7 +251,7 @@ public class AdManager : MonoSingleton<AdManager>
 
         interstitial = new InterstitialAd(admob.AndroidInterstitialID);
 
-        vi = interstitial != null ? "interstitial inited" : "interstitial not inited";
+        interstitialStatus = interstitial != null ? "interstitial inited" : "interstitial not inited";
 
         interstitial.OnAdOpening += (sender, args) =>
         {
@@ -260,7 +260,7 @@ public class AdManager : MonoSingleton<AdManager>
 
         interstitial.OnAdClosed += (sender, args) =>
         {
-            vi = "interstitial video new load";
+            interstitialStatus = "interstitial video new load";
             OnReturnGame();
             // A shown interstitial isn't shown again, so a new one is created and loaded at once.
             InitInterstitial(true);
@@ -269,15 +269,15 @@ public class AdManager : MonoSingleton<AdManager>
 
         interstitial.OnAdLoaded += (sender, args) =>
         {
-            vi = "Video Loaded";
+            interstitialStatus = "Video Loaded";
         };
 
         interstitial.OnAdFailedToLoad += (sender, args) =>
         {
-            vi = "Video fail to load";
+            interstitialStatus = "Video fail to load";
             if (Application.internetReachability != NetworkReachability.NotReachable && interstitialCount < maxRequest)
             {
-                vi = "Video getting new request";
+                interstitialStatus = "Video getting new request";
                 interstitialCount++;
                 interstitial.LoadAd(new AdRequest.Builder().Build());
             }
@@ -299,18 +299,18 @@ public class AdManager : MonoSingleton<AdManager>
         // The SDK exposes a single shared instance. The ad unit ID goes with each LoadAd call.
         rewardVideo = RewardBasedVideoAd.Instance;
 
-        rv = rewardVideo != null ? "rewardVideo inited" : "rewardVideo not inited";
+        rewardVideoStatus = rewardVideo != null ? "rewardVideo inited" : "rewardVideo not inited";
         rewardVideo.OnAdLoaded += (sender, args) =>
         {
-            rv = "Reward video Loaded";
+            rewardVideoStatus = "Reward video Loaded";
         };
 
         rewardVideo.OnAdFailedToLoad += (sender, args) =>
         {
-            rv = "Reward video fail to load";
+            rewardVideoStatus = "Reward video fail to load";
             if (Application.internetReachability != NetworkReachability.NotReachable && rewardCount < maxRequest)
             {
-                rv = "Reward video getting new request";
+                rewardVideoStatus = "Reward video getting new request";
                 rewardCount++;
                 rewardVideo.LoadAd(new AdRequest.Builder().Build(), admob.rewardVideo);
             }
@@ -318,7 +318,7 @@ public class AdManager : MonoSingleton<AdManager>
 
         rewardVideo.OnAdClosed += (sender, args) =>
         {
-            rv = "Reward video closed. Shame";
+            rewardVideoStatus = "Reward video closed. Shame";
             ShowMessage("Ad Closed");
             OnReturnGame();
             // The next reward video starts loading before the callbacks run, whatever the result.
@@ -341,13 +341,13 @@ public class AdManager : MonoSingleton<AdManager>
         // flag.
         rewardVideo.OnAdRewarded += (sender, reward) =>
         {
-            rv = "Reward video get rewared";
+            rewardVideoStatus = "Reward video get rewared";
             admobReward = true;
         };
 
         rewardVideo.OnAdOpening += (sender, args) =>
         {
-            rv = "Reward video leaving";
+            rewardVideoStatus = "Reward video leaving";
             OnLeaveGame();
             ShowMessage("Ad open");
         };
@@ -614,9 +614,9 @@ public class AdManager : MonoSingleton<AdManager>
     public bool showInterstitial = true;
     public bool showRewardVideo = true;
     string message = string.Empty;
-    string bn = string.Empty;
-    string vi = string.Empty;
-    string rv = string.Empty;
+    string bannerStatus = string.Empty;
+    string interstitialStatus = string.Empty;
+    string rewardVideoStatus = string.Empty;
 
     public void ShowMessage(string message)
     {
@@ -638,9 +638,9 @@ public class AdManager : MonoSingleton<AdManager>
         // Labels stack upward in 21.6-pixel steps, at y 1047.6, 1026, 1004.4 and 982.8.
         style.fontSize = h * 2 / 100;
         style.normal.textColor = new Color(1f, 1f, 1f, 1f);
-        GUI.Label(new Rect(0, h - 1.5f * h * 2f / 100f, w, h * 2 / 100), rv, style);
-        GUI.Label(new Rect(0, h - 2.5f * h * 2f / 100f, w, h * 2 / 100), vi, style);
-        GUI.Label(new Rect(0, h - 3.5f * h * 2f / 100f, w, h * 2 / 100), bn, style);
+        GUI.Label(new Rect(0, h - 1.5f * h * 2f / 100f, w, h * 2 / 100), rewardVideoStatus, style);
+        GUI.Label(new Rect(0, h - 2.5f * h * 2f / 100f, w, h * 2 / 100), interstitialStatus, style);
+        GUI.Label(new Rect(0, h - 3.5f * h * 2f / 100f, w, h * 2 / 100), bannerStatus, style);
         GUI.Label(new Rect(0, h - 4.5f * h * 2f / 100f, w, h * 2 / 100), message, style);
 
     }

@@ -13,14 +13,14 @@ public class DebugScreen : MonoSingleton<DebugScreen>
     private Text tmpText;
     private int counter;
     List<GameObject> txts = new List<GameObject>();
-    bool foo;
+    bool isRedLine;
     public void AddText(string text)
     {
         tmpText = Instantiate(txt.gameObject, content).GetComponent<Text>();
         tmpText.text = (++counter) + "\t" + text;
         // Flips each call so neighbouring lines alternate red and cyan.
-        foo = !foo;
-        if (foo)
+        isRedLine = !isRedLine;
+        if (isRedLine)
             tmpText.color = new Color(1, 0.3f, 0.3f);
         else
             tmpText.color = new Color(0.1f, 1f, 1f);

@@ -121,14 +121,14 @@ public class DialogDesigner : BaseDialog
     {
         char[] tmp = datas.levels[currentLevel - 1].rows[pos.first].ToCharArray();
         // Each cell is one digit; subtracting 48 (character '0') gives its value.
-        int chr = tmp[pos.second] - 48;
-        chr++;
+        int digit = tmp[pos.second] - 48;
+        digit++;
         // Pipe type cycles 0, 1, 2, 0.
-        if (chr >= 3)
+        if (digit >= 3)
         {
-            chr = 0;
+            digit = 0;
         }
-        tmp[pos.second] = (char)(chr + 48);
+        tmp[pos.second] = (char)(digit + 48);
         datas.levels[currentLevel - 1].rows[pos.first] = new string(tmp);
 
         TestMatrix();
@@ -138,14 +138,14 @@ public class DialogDesigner : BaseDialog
     {
         // Rotation rows follow the type rows, so row i's rotation is at i + _rows.
         char[] tmp = datas.levels[currentLevel - 1].rows[pos.first + _rows].ToCharArray();
-        int chr = tmp[pos.second] - 48;
-        chr++;
+        int digit = tmp[pos.second] - 48;
+        digit++;
         // Rotation cycles 0 to 3, one step per click.
-        if (chr >= 4)
+        if (digit >= 4)
         {
-            chr = 0;
+            digit = 0;
         }
-        tmp[pos.second] = (char)(chr + 48);
+        tmp[pos.second] = (char)(digit + 48);
         datas.levels[currentLevel - 1].rows[pos.first + _rows] = new string(tmp);
 
         TestMatrix();

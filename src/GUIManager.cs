@@ -14,11 +14,11 @@ public class GUIManager : MonoSingleton<GUIManager>
     public float durationPopup;
 
     /// <summary>
-    /// baseDialogs holds the dialogs on screen; tempDialog caches every dialog ever loaded, keyed
+    /// baseDialogs holds the dialogs on screen; cachedDialogs holds every dialog ever loaded, keyed
     /// by resource path.
     /// </summary>
     private List<BaseDialog> baseDialogs;
-    private Dictionary<string, BaseDialog> tempDialog;
+    private Dictionary<string, BaseDialog> cachedDialogs;
 
     private MessageBox messageBox;
     private Notification notification;
@@ -26,7 +26,7 @@ public class GUIManager : MonoSingleton<GUIManager>
     private void Awake()
     {
         baseDialogs = new List<BaseDialog>();
-        tempDialog = new Dictionary<string, BaseDialog>();
+        cachedDialogs = new Dictionary<string, BaseDialog>();
     }
 
     public void ShowMessageBox(string title, string content, MESSAGETYPE type = MESSAGETYPE.OK, MessageBox.CallbackOk callback = null)
@@ -109,7 +109,7 @@ public class GUIManager : MonoSingleton<GUIManager>
     public T OnShowDialog<T>(string path, object data = null) where T : BaseDialog
     {
         // Each path is instantiated once and then reactivated from the cache.
-        if (!tempDialog.ContainsKey(path))
+        if (!cachedDialogs.ContainsKey(path))
         {
             T dialog = (Instantiate(Resources.Load(path), transfDialog) as GameObject).GetComponent<T>();
             if (dialog != null)
@@ -125,13 +125,13 @@ public class GUIManager : MonoSingleton<GUIManager>
 
                 dialog.OnShow(data);
                 baseDialogs.Add(dialog);
-                tempDialog.Add(path, dialog);
+                cachedDialogs.Add(path, dialog);
                 return dialog;
             }
         }
         else
         {
-            BaseDialog dialog = tempDialog[path];
+            BaseDialog dialog = cachedDialogs[path];
             dialog.gameObject.SetActive(true);
             dialog.transform.localScale = Vector3.one;
             dialog.panel.localScale = Vector3.one * 0.5f;

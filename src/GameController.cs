@@ -46,7 +46,7 @@ public class GameController : MonoSingleton<GameController>
     public Transform selfTween;
 
     public int countTween;
-    GameObject[] tmp;
+    GameObject[] wateringDrips;
     Button btnHelp;
     
     private bool m_IsTimeScaled;
@@ -124,14 +124,14 @@ public class GameController : MonoSingleton<GameController>
         m_TimeCurrent = 0;
         m_currentDelayDrip = 0;
         m_IsPlaying = true;
-        PopupateLevel();
+        PopulateLevel();
     }
 
     /// <summary>
     /// If the level is missing, play stops and the level select dialog is shown with a message, a
     /// frame later, after all dialogs are hidden.
     /// </summary>
-    void PopupateLevel()
+    void PopulateLevel()
     {
         //on populate
         LevelModel level = GameDataController.Instance.GetDataLevel(m_LevelCurrent);
@@ -233,19 +233,19 @@ public class GameController : MonoSingleton<GameController>
         if(!currentMusicState){
             SoundManager.Instance.OnChangeSettingMusic(true);
         }
-        tmp = new GameObject[countWater];
+        wateringDrips = new GameObject[countWater];
         for(int i = 0; i < countWater; i++)
         {
             yield return new WaitForSeconds(delayWater);
             // đổi vị trí thêm ống nước vào
             // chỉ them vao tam thoi roi xoa
 
-            tmp[i] =Instantiate(drip,transDrop);
-            tmp[i].transform.position = transWatering.position;
+            wateringDrips[i] =Instantiate(drip,transDrop);
+            wateringDrips[i].transform.position = transWatering.position;
 
-            tmp[i].SetActive(true);
-            drips.Enqueue(tmp[i]);
-            tmp[i].transform.DOMove(transWateringEnd.position,timeMoveDrip).OnComplete(
+            wateringDrips[i].SetActive(true);
+            drips.Enqueue(wateringDrips[i]);
+            wateringDrips[i].transform.DOMove(transWateringEnd.position,timeMoveDrip).OnComplete(
                 ()=>{
                     Destroy(drips.Dequeue());
                 }

@@ -21,15 +21,15 @@ public class GameDataController : MonoSingleton<GameDataController>
     }
     private void LoadData()
     {
-        TextAsset _textAssent = Resources.Load<TextAsset>(m_NameFileLevel);
-        if (_textAssent == null)
+        TextAsset _textAsset = Resources.Load<TextAsset>(m_NameFileLevel);
+        if (_textAsset == null)
         {
             Debug.LogError("File levels was not found!");
             return;
         }
         // If the level file is missing, both data fields stay unset and no play file is created or
         // read.
-        m_LevelsData = JsonUtility.FromJson<LevelsData>(_textAssent.text);
+        m_LevelsData = JsonUtility.FromJson<LevelsData>(_textAsset.text);
 
         string _path = Application.persistentDataPath + m_PathFilePlay;
         if (!File.Exists(_path))
@@ -102,9 +102,9 @@ public class GameDataController : MonoSingleton<GameDataController>
             Debug.LogError("play data was null - GameDataController.SaveData()");
             return;
         }
-        string _jsonDateLevel = JsonUtility.ToJson(m_PlayData, true);
+        string _jsonDataPlay = JsonUtility.ToJson(m_PlayData, true);
         string _path = Application.persistentDataPath + m_PathFilePlay;
-        File.WriteAllText(_path, _jsonDateLevel);
+        File.WriteAllText(_path, _jsonDataPlay);
     }
     /// <summary>
     /// Level numbers are 1-based: level 1 maps to index 0. Zero or a negative number is not
