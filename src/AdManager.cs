@@ -478,8 +478,7 @@ public class AdManager : MonoSingleton<AdManager>
 
         #region unity vide setup
 
-        string gameID;
-        gameID = "YOUR_UNITY_ADS_GAME_ID";
+        string gameID = "YOUR_UNITY_ADS_GAME_ID";
         // The Init methods must run before any Load, since the Load methods call into the objects
         // they create.
         InitBanner();

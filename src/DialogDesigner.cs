@@ -80,7 +80,7 @@ public class DialogDesigner : BaseDialog
         Vector3 size = preCell.GetComponent<RectTransform>().rect.size;
         // Centres the columns horizontally, starting half a grid above centre; e.g. 6 columns of
         // width 100 start at x -250.
-        Vector3 centerPos = new Vector3((-(float)(_columns - 1) / 2f) * size.x, ((float)_rows / 2) * size.y, 0);
+        Vector3 centerPos = new Vector3((-(_columns - 1) / 2f) * size.x, ((float)_rows / 2) * size.y, 0);
         for (int i = 0; i < _rows; i++)
         {
             for (int j = 0; j < _columns; j++)

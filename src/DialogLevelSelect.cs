@@ -77,8 +77,7 @@ public class DialogLevelSelect : BaseDialog {
             button = Instantiate(template_ItemLevel,transPopulate).GetComponent<Button>();
             // A fresh local per loop pass, so each listener gets its own index and not the last
             // one.
-            int storedIndex = 0;
-            storedIndex = i;
+            int storedIndex = i;
             button.onClick.AddListener(() =>
             {
                 OnClickLevel(storedIndex);

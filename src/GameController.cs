@@ -150,7 +150,7 @@ public class GameController : MonoSingleton<GameController>
     public IEnumerator PopulateLevelFailed()
     {
         yield return new WaitForEndOfFrame();
-        Transform levelSelect = GUIManager.Instance.OnShowDialog<DialogLevelSelect>("Dialog/SelectLevel").GetComponent<Transform>();
+        GUIManager.Instance.OnShowDialog<DialogLevelSelect>("Dialog/SelectLevel");
         GUIManager.Instance.ShowMessageBox("This level was not available, please contact the developer to make more levels.\nPOPULATE_OUT_OF_RANGE",MESSAGETYPE.OK,null);
     }
 
@@ -296,7 +296,7 @@ public class GameController : MonoSingleton<GameController>
         }
         else
         {
-            Transform levelSelect = GUIManager.Instance.OnShowDialog<DialogLevelSelect>("Dialog/SelectLevel").GetComponent<Transform>();
+            GUIManager.Instance.OnShowDialog<DialogLevelSelect>("Dialog/SelectLevel");
         }
     }
 

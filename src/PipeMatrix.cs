@@ -150,8 +150,6 @@ public class PipeMatrix : MonoSingleton<PipeMatrix>
                 if (pipe != null)
                 {
                     _pipes[y][x] = Instantiate(pipe);
-                    SpriteRenderer pipeSpriteRenderer = _pipes[y][x].GetComponent<SpriteRenderer>();
-
                     _pipes[y][x].transform.parent = this.transform;
                     _pipes[y][x].transform.localScale = new Vector3(1, 1, 1);
                     _pipes[y][x].transform.localPosition = start + new Vector3(x * spriteSize.x, -1 * y * spriteSize.y, 0);
@@ -180,7 +178,6 @@ public class PipeMatrix : MonoSingleton<PipeMatrix>
                 if (pipe != null)
                 {
                     _pipes[y][x] = Instantiate(pipe);
-                    SpriteRenderer pipeSpriteRenderer = _pipes[y][x].GetComponent<SpriteRenderer>();
                     _pipes[y][x].Rotations = matrixData[y + _rows][x] - 48;
                     _gameObjects.Add(_pipes[y][x].gameObject);
                 }
