@@ -636,7 +636,7 @@ public class AdManager : MonoSingleton<AdManager>
         // Text is 2% of screen height. On a 1080-pixel screen that is 21 with integer division.
         // Labels stack upward in 21.6-pixel steps, at y 1047.6, 1026, 1004.4 and 982.8.
         style.fontSize = h * 2 / 100;
-        style.normal.textColor = new Color(1f, 1f, 1f, 1f);
+        style.normal.textColor = Color.white;
         GUI.Label(new Rect(0, h - 1.5f * h * 2f / 100f, w, h * 2 / 100), rewardVideoStatus, style);
         GUI.Label(new Rect(0, h - 2.5f * h * 2f / 100f, w, h * 2 / 100), interstitialStatus, style);
         GUI.Label(new Rect(0, h - 3.5f * h * 2f / 100f, w, h * 2 / 100), bannerStatus, style);

@@ -86,7 +86,7 @@ public class DialogDesigner : BaseDialog
             for (int j = 0; j < _columns; j++)
             {
                 _cells[i][j] = Instantiate(preCell, transform);
-                _cells[i][j].transform.localScale = new Vector3(1, 1, 1);
+                _cells[i][j].transform.localScale = Vector3.one;
                 _cells[i][j].transform.localPosition = centerPos + (new Vector3(j * size.x, -1 * i * size.y, 0));
                 blocks.Add(_cells[i][j].gameObject);
                 _cells[i][j].host = this;

@@ -133,7 +133,7 @@ public class MoreGameCache : MonoSingleton<MoreGameCache>
             items[i].icon = Sprite.Create(
                     texture,
                     new Rect(0, 0, texture.width, texture.height),
-                    new Vector2(0f, 0f)
+                    Vector2.zero
                 );
         }
         // Set only after every icon is loaded; on a request error GetData sets it with the single

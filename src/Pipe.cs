@@ -58,7 +58,7 @@ public class Pipe : MonoBehaviour
         if (_rotations == 3)
         {
             _rotations = 0;
-            this.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            this.transform.rotation = Quaternion.identity;
         }
         else
             _rotations++;

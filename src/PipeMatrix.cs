@@ -151,7 +151,7 @@ public class PipeMatrix : MonoSingleton<PipeMatrix>
                 {
                     _pipes[y][x] = Instantiate(pipe);
                     _pipes[y][x].transform.parent = this.transform;
-                    _pipes[y][x].transform.localScale = new Vector3(1, 1, 1);
+                    _pipes[y][x].transform.localScale = Vector3.one;
                     _pipes[y][x].transform.localPosition = start + new Vector3(x * spriteSize.x, -1 * y * spriteSize.y, 0);
 
                     // A digit character minus '0' gives its value, e.g. '3' becomes 3 quarter
